@@ -77,7 +77,7 @@ public static class Example {
         var maze = new GameObject("MazeArea", "MazeAreaPrefab1");
         Place(maze, new GameObject("End", "End", new Collider(), new Renderer()), 0, 0, 0, 2, 2, 2);
         var playerScript = new PlayerScript { MainCam = camera, MazeAreaPrefab1 = maze, rocketFlyBy = silence, smashSound = silence };
-        var playerEmpty = new GameObject("PlayerEmpty", "PlayerEmpty", new Animation { clips = { ["GameStart"] = 1, ["LvlClear6"] = 1 } });
+        var playerEmpty = new GameObject("PlayerEmpty", "PlayerEmpty", new Animation { clips = { ["GameStart"] = 1, ["LvlClear6"] = 0.5f } });
         playerScript.player = Place(playerEmpty, new GameObject("Player", "Player",
             playerScript, new Collider(), new Renderer(), new ParticleSystem(), new AudioSource()), 0, 0, 0);
 

@@ -80,4 +80,68 @@ public class GameTests {
             Assert.InRange(PlayerScript.tempY, -11, 15);
         }
     }
+
+    [Fact]
+    public void SteeringTurnsTheDiagonalAndTheCameraFollows() {
+        Play();
+        var start = Player.position;
+        Example.Do("");
+        Assert.Equal(start + new Vector3(0.24f, 0.24f, 0), Player.position);
+        Example.Do("x");
+        Assert.Equal(2, PlayerScript.direction);
+        Example.Do("click 120 100");
+        Assert.Contains("LEFT....1", log.ToString());
+        Example.Do("click 680 100");
+        Assert.Contains("Right....2", log.ToString());
+        Example.Do("click 400 590");
+        Assert.Equal(2, PlayerScript.direction);
+        var before = Player.position;
+        Example.Do("");
+        Assert.Equal(before + new Vector3(0.24f, -0.24f, 0), Player.position);
+        Assert.Equal(before.x, Camera.x);
+        Assert.Equal(Player.position.z - 14, Camera.z);
+    }
+
+    [Fact]
+    public void DirectionWrapsBothWays() {
+        Play();
+        Example.Do("z");
+        Assert.Equal(4, PlayerScript.direction);
+        Example.Do("x");
+        Assert.Equal(1, PlayerScript.direction);
+        Example.Do("click 120 100");
+        Assert.Equal(4, PlayerScript.direction);
+        Example.Do("click 680 100");
+        Assert.Equal(1, PlayerScript.direction);
+    }
+
+    [Fact]
+    public void CameraXIsHeldAtBothBounds() {
+        Play();
+        foreach (var x in new[] { -28.5f, 39.5f }) {
+            var held = Camera.x;
+            Player.position = new Vector3(x, 3, 0);
+            Example.Do("wait 2");
+            Assert.Equal(held, Camera.x);
+            Assert.Equal(Player.position.y - 0.24f, Camera.y, 3);
+        }
+    }
+
+    [Fact]
+    public void ReachingTheEndClearsTheLevelAndPlacesANewMaze() {
+        Play();
+        Player.position = Tagged("End").transform.position;
+        Example.Do("");
+        Assert.Equal("10", ScoreText);
+        Assert.Null(Tagged("End"));
+        Assert.False(Tagged("Player").collider.enabled);
+        Assert.Equal(150, Tagged("MazeAreaPrefab1").transform.position.z);
+        Assert.True(Tagged("PlayerEmpty").animation.IsPlaying("LvlClear6"));
+        Example.Do("wait 25");
+        Assert.Contains("LVL : ", log.ToString());
+        Assert.Equal("inplay", PlayerScript.mode);
+        Player.position = Tagged("End").transform.position;
+        Example.Do("");
+        Assert.Equal("20", ScoreText);
+    }
 }
