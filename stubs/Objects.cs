@@ -24,7 +24,7 @@ namespace UnityEngine {
             return component;
         }
 
-        public IEnumerable<Component> Components => components;
+        internal IEnumerable<Component> Components => components;
         public Component GetComponent(Type type) => components.Find(type.IsInstanceOfType);
         public Renderer renderer => (Renderer)GetComponent(typeof(Renderer));
         public Collider collider => (Collider)GetComponent(typeof(Collider));
@@ -116,7 +116,7 @@ namespace UnityEngine {
         public static Func<string, List<GameObject>> builder;
         public static List<GameObject> objects = new List<GameObject>();
         public static string level;
-        public static int frame;
+        internal static int frame;
         internal static string requested;
         static readonly List<(IEnumerator routine, int frame)> routines = new List<(IEnumerator, int)>();
         static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();

@@ -144,4 +144,130 @@ public class GameTests {
         Example.Do("");
         Assert.Equal("20", ScoreText);
     }
+
+    static void Near(Color expected, Color actual) {
+        Assert.Equal(expected.r, actual.r, 4);
+        Assert.Equal(expected.g, actual.g, 4);
+        Assert.Equal(expected.b, actual.b, 4);
+    }
+
+    [Fact]
+    public void TitleWallsTakeTheMusicsColours() {
+        Engine.Load("TitleScreen");
+        Example.Do("");
+        Near(new Color(0, 0, 2), Tagged("wall3").renderer.material.color);
+        var speaker = new AudioSource();
+        Engine.objects.Add(new GameObject("Speaker", "Untagged", speaker));
+        speaker.PlayOneShot(Tone());
+        Example.Do("");
+        var wall3 = Tagged("wall3").renderer.material.color;
+        float level = wall3.r * 3800;
+        Assert.True(level > 0);
+        Near(new Color(level / 3800, level / 1200, 2), wall3);
+        Near(new Color(level / 1200, level / 3900, 2), Tagged("wall4").renderer.material.color);
+    }
+
+    [Fact]
+    public void GameVisualizerTurnsTheLightCubeAndTakesTheMusicsColours() {
+        Play();
+        Near(new Color(0, 0, 0), Tagged("wall1").renderer.material.color);
+        float turned = Tagged("LightCube").transform.eulerAngles.z;
+        Loop.audio.PlayOneShot(Tone());
+        Example.Do("");
+        Assert.Equal(turned + 0.25f, Tagged("LightCube").transform.eulerAngles.z);
+        var wall2 = Tagged("wall2").renderer.material.color;
+        float level = wall2.r * 400;
+        Assert.InRange(level / 300, 0.01f, 2);
+        Near(new Color(level / 300, level / 900, level / 800), Tagged("wall1").renderer.material.color);
+        Near(new Color(level / 400, level / 600, level / 800), Tagged("wall3").renderer.material.color);
+        Near(new Color(level / 300, level / 900, level / 800), Tagged("wall4").renderer.material.color);
+        Near(new Color(level / 600, level / 500, level / 800), Tagged("LightCube").renderer.material.color);
+    }
+
+    [Fact]
+    public void HittingAWallKillsThePlayerAndSavesTheScore() {
+        PlayerPrefs.SetInt("hiScore", 4);
+        Play();
+        MainGameLoopScript.score = 10;
+        var player = Tagged("Player");
+        var scoreOffset = Tagged("ScoreTxt").transform.position - Camera;
+        player.transform.position = Tagged("wall1").transform.position;
+        Example.Do("");
+        Assert.Contains("HIT : wall1", log.ToString());
+        Assert.Equal(2000, player.particleSystem.emissionRate);
+        Assert.Equal(ParticleSystemSimulationSpace.World, player.particleSystem.simulationSpace);
+        Assert.False(player.renderer.enabled);
+        Assert.Contains(PlayerScript.audio.playing, p => p.clip == PlayerScript.smashSound);
+        var camera = Camera;
+        Example.Do("wait 4");
+        Assert.NotEqual(camera, Camera);
+        Assert.Empty(Loop.audio.playing);
+        while (Loop.deathcounter < 25) Example.Do("");
+        Assert.Equal("10 TOP:10", ScoreText);
+        Assert.Equal(10, PlayerPrefs.GetInt("hiScore"));
+        Assert.Equal(0, player.particleSystem.emissionRate);
+        var moved = Tagged("ScoreTxt").transform.position - Camera - scoreOffset;
+        Assert.Equal(-2, moved.x, 3);
+        Assert.Equal(-0.68f, moved.y, 3);
+        Assert.Equal(-1.5f, moved.z, 3);
+        Assert.False(Tagged("HUD").animation.IsPlaying("RetryExitSlideIn"));
+        while (Loop.deathcounter < 50) Example.Do("");
+        Assert.True(Tagged("HUD").animation.IsPlaying("RetryExitSlideIn"));
+        Assert.Equal(camera, Camera);
+        while (Loop.deathcounter < 124) Example.Do("");
+        Assert.Equal(camera, Camera);
+        Example.Do("");
+        Assert.Equal(0, Camera.x);
+    }
+
+    [Fact]
+    public void AfterADeathLeftPlaysAgainAndRightExits() {
+        PlayerPrefs.SetInt("hiScore", 0);
+        Play();
+        MainGameLoopScript.score = 10;
+        DieAndWait(66);
+        Example.Do("click 120 100");
+        Assert.Equal("GameScene", Engine.level);
+        Assert.Equal(0, Loop.deathcounter);
+        Assert.Contains("HiScore : 10", log.ToString());
+        Example.Do("");
+        DieAndWait(66);
+        Example.Do("click 680 100");
+        Assert.Equal("TitleScreen", Engine.level);
+    }
+
+    [Fact]
+    public void ClicksBeforeFrame66OfADeathAreIgnored() {
+        Play();
+        DieAndWait(63);
+        var loop = Loop;
+        Example.Do("click 120 100");
+        Example.Do("click 680 100");
+        Assert.Equal(65, loop.deathcounter);
+        Assert.Same(loop, Loop);
+    }
+
+    [Fact]
+    public void ACubeKillsOnlyInPlay() {
+        Play();
+        for (int i = 0; i < 2; i++) {
+            var cube = new GameObject("cube", "cube", new Collider());
+            cube.transform.position = Player.position;
+            Engine.objects.Add(cube);
+            Example.Do("wait 3");
+            Assert.Equal("dead", PlayerScript.mode);
+            Assert.Equal(3 + 3 * i, PlayerScript.deathCounter);
+        }
+    }
+
+    [Fact]
+    public void BackgroundCubesFillTheGridAtZ500() {
+        Play();
+        Loop.GenerateBKGCubes();
+        var cubes = Engine.Everything().Where(o => o.name.StartsWith("BKGCube")).ToList();
+        Assert.Equal(234, cubes.Select(c => c.transform.position).Distinct().Count());
+        Assert.All(cubes, c => Assert.Equal(500, c.transform.position.z));
+        Assert.Equal(cubes.Where(c => c.tag == "BKGCube1"), Loop.bkgCube1Array);
+        Assert.Equal(cubes.Where(c => c.tag == "BKGCube2"), Loop.bkgCube2Array);
+    }
 }
