@@ -22,9 +22,10 @@ public class GameTests {
     static Vector3 Camera => Tagged("MainCamera").transform.position;
     static string ScoreText => ((TextMesh)Tagged("ScoreTxt").GetComponent(typeof(TextMesh))).text;
 
+    // Loads the game and runs the frames until GameStart has ended and the player is in play.
     static void Play() {
         Engine.Load("GameScene");
-        Example.Do("");
+        while (PlayerScript.mode != "inplay") Example.Do("");
     }
 
     // Puts the player into wall1 and runs the frames up to the given count of MainGameLoopScript's death frames.
@@ -68,6 +69,13 @@ public class GameTests {
         Assert.InRange(end.x, -10, 22);
         Assert.InRange(end.y, -11, 15);
         Assert.Equal(Tagged("MazeAreaPrefab1").transform.position.x, end.x);
+        Example.Do("x");
+        Example.Do("wait 49");
+        Assert.Equal(new Vector3(0, 0, 0), Player.position);
+        Example.Do("wait 2");
+        Assert.Equal(1, PlayerScript.direction);
+        Assert.True(Player.position.x > 0);
+        Assert.Equal(Player.position.x, Player.position.y);
     }
 
     [Fact]

@@ -45,7 +45,7 @@ public class PlayerScript : MonoBehaviour {
     public  virtual  void Update (){
         
         if (mode == "gamestartanimation"){
-           if (!GameObject.FindGameObjectWithTag("PlayerEmpty").animation.IsPlaying("LvlClear6")){
+           if (!GameObject.FindGameObjectWithTag("PlayerEmpty").animation.IsPlaying("GameStart")){
             mode = "inplay";
            }            
         }
