@@ -120,7 +120,7 @@ public class MainGameLoopScript : MonoBehaviour {
         ((TextMesh)GameObject.FindWithTag("ScoreTxt").GetComponent(typeof(TextMesh))).text = score.ToString();
     }
         
-    new public  virtual  void GenerateBKGCubes (){
+    public  virtual  void GenerateBKGCubes (){
         for (i = 0; (i <= 12); i++)
         {
             for (ii = 0; (ii <= 17); ii++)
@@ -136,7 +136,7 @@ public class MainGameLoopScript : MonoBehaviour {
         bkgCube2Array = GameObject.FindGameObjectsWithTag("BKGCube2");
     }
     
-    new public  virtual  void savePlayerStats (){
+    public  virtual  void savePlayerStats (){
         if (score > hiScore)
         {
             hiScore = score;
@@ -159,7 +159,7 @@ public class MainGameLoopScript : MonoBehaviour {
         PlayerPrefs.SetInt("totalPlays", totalPlays);
     }
     
-    new public  virtual  void musicVisualizer (){
+    public  virtual  void musicVisualizer (){
         
         sampleCount = 0;
         count = 0;

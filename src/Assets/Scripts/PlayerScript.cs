@@ -95,7 +95,7 @@ public class PlayerScript : MonoBehaviour {
         }
     }
     
-    new public IEnumerator deathSeq (){
+    public IEnumerator deathSeq (){
         int temp;
         float tempX = Camera.mainCamera.transform.position.x;
         float tempY = Camera.mainCamera.transform.position.y;
@@ -138,7 +138,7 @@ public class PlayerScript : MonoBehaviour {
         Camera.mainCamera.transform.position = resetPos; 
     }
     
-    new public  virtual  void UpdatePlayerMovement (){
+    public  virtual  void UpdatePlayerMovement (){
         if (mode == "lvlclr"){
             if (!GameObject.FindGameObjectWithTag("PlayerEmpty").animation.IsPlaying("LvlClear6")){
                 player.collider.enabled = true;
@@ -163,7 +163,7 @@ public class PlayerScript : MonoBehaviour {
         }
     }
     
-    new public  virtual  void newLvl (){
+    public  virtual  void newLvl (){
         temp = UnityEngine.Random.Range(1, 5);
         pX = ((int) player.transform.position.x);
         pY = ((int) player.transform.position.y);
@@ -202,7 +202,7 @@ public class PlayerScript : MonoBehaviour {
         }
     }
     
-    new public  virtual  void CheckInput (){
+    public  virtual  void CheckInput (){
         if ( Input.GetMouseButtonDown(0) )
             {
             ray = Camera.main.ScreenPointToRay(Input.mousePosition);

@@ -37,7 +37,7 @@ public class TitleScript : MonoBehaviour {
         }
     }
     
-    new public  virtual  void musicVisualizer (){
+    public  virtual  void musicVisualizer (){
         
         sampleCount = 0;
         count = 0;
