@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Boo.Lang.Runtime;
 using System;
 
 [Serializable]
@@ -56,7 +55,7 @@ public class MainGameLoopScript : MonoBehaviour {
         hiScore = UnityEngine.PlayerPrefs.GetInt("hiScore");
         totalPlays = UnityEngine.PlayerPrefs.GetInt("totalPlays");
         totalPlays++;
-        Debug.Log(RuntimeServices.op_Addition("HiScore : ", hiScore.ToString()));
+        Debug.Log("HiScore : " + hiScore);
     }
     
     public  virtual  void Update (){
@@ -141,7 +140,7 @@ public class MainGameLoopScript : MonoBehaviour {
         {
             hiScore = score;
         }
-        ((TextMesh)GameObject.FindWithTag("ScoreTxt").GetComponent(typeof(TextMesh))).text = RuntimeServices.op_Addition(RuntimeServices.op_Addition(score.ToString(), " TOP:"), hiScore.ToString());
+        ((TextMesh)GameObject.FindWithTag("ScoreTxt").GetComponent(typeof(TextMesh))).text = score + " TOP:" + hiScore;
         float tempX = GameObject.FindWithTag("ScoreTxt").transform.position.x - 2;
         Vector3 tempPos = GameObject.FindWithTag("ScoreTxt").transform.position;
         tempPos.x = tempX;
@@ -167,7 +166,7 @@ public class MainGameLoopScript : MonoBehaviour {
         AudioListener.GetSpectrumData(samples, 0, FFTWindow.BlackmanHarris);
         for (i = 0; (i < 8); i++)
         {
-            sampleCount = (int) UnityScript.Lang.UnityBuiltins.parseInt((Mathf.Pow((float)2, (float)i))*2f);
+            sampleCount = (int) (Mathf.Pow(2, i) * 2);
             
                 for (j = 0; j <= sampleCount; j++)
                 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-using Boo.Lang.Runtime;
 using System;
 
 [Serializable]
@@ -144,8 +143,8 @@ public class PlayerScript : MonoBehaviour {
                 player.collider.enabled = true;
                 newLvl();
                 Instantiate(MazeAreaPrefab1, new Vector3(tempX, tempY, player.transform.position.z), Quaternion.Euler(0, 0, 45));
-                Debug.Log(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition(RuntimeServices.op_Addition("LVL : ", (object)temp), " tempX: "), (object)tempX), "tempY: "), (object)tempY));
-                Debug.Log(RuntimeServices.op_Addition("here", (object)(player.transform.position.z)));
+                Debug.Log("LVL : " + temp + " tempX: " + tempX + "tempY: " + tempY);
+                Debug.Log("here" + player.transform.position.z);
                 mode = "inplay";
             }
         }
@@ -215,7 +214,7 @@ public class PlayerScript : MonoBehaviour {
                     if(direction <= 0){
                         direction = 4;
                     }
-                    Debug.Log(RuntimeServices.op_Addition("LEFT....", direction.ToString()));
+                    Debug.Log("LEFT...." + direction);
                 }   
                 if (hit.transform.name == "RightButtonPlane")
                 {
@@ -223,7 +222,7 @@ public class PlayerScript : MonoBehaviour {
                     if(direction >= 5){
                         direction = 1;
                     }
-                    Debug.Log(RuntimeServices.op_Addition("Right....", direction.ToString()));                
+                    Debug.Log("Right...." + direction);                
                 }                 
             }
             }
@@ -244,7 +243,7 @@ public class PlayerScript : MonoBehaviour {
     }
     
     public  virtual  void OnCollisionEnter ( Collision collision   ){
-        Debug.Log(RuntimeServices.op_Addition("HIT : ", collision.transform.tag));
+        Debug.Log("HIT : " + collision.transform.tag);
         if (collision.transform.tag == "End" && mode == "inplay"){
             mode = "lvlclr";
             audio.PlayOneShot(rocketFlyBy);

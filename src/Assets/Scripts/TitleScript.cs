@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Boo.Lang.Runtime;
 using System;
 
 [Serializable]
@@ -45,7 +44,7 @@ public class TitleScript : MonoBehaviour {
         AudioListener.GetSpectrumData(samples, 0, FFTWindow.BlackmanHarris);
         for (i = 0; (i < 8); i++)
         {
-            sampleCount = (int) UnityScript.Lang.UnityBuiltins.parseInt((Mathf.Pow((float)2, (float)i))*2f);
+            sampleCount = (int) (Mathf.Pow(2, i) * 2);
             
                 for (j = 0; j <= sampleCount; j++)
                 {
