@@ -82,9 +82,8 @@ public class MainGameLoopScript : MonoBehaviour {
             }
             if (deathcounter >= 125)
             {
-                float tempX = 0;
                 Vector3 tempPos = GameObject.FindGameObjectWithTag("MainCamera").transform.position;
-                tempPos.x = tempX;
+                tempPos.x = 0;
                 GameObject.FindGameObjectWithTag("MainCamera").transform.position = tempPos;
             }
             if ( Input.GetMouseButtonDown(0) )
@@ -141,17 +140,14 @@ public class MainGameLoopScript : MonoBehaviour {
             hiScore = score;
         }
         ((TextMesh)GameObject.FindWithTag("ScoreTxt").GetComponent(typeof(TextMesh))).text = score + " TOP:" + hiScore;
-        float tempX = GameObject.FindWithTag("ScoreTxt").transform.position.x - 2;
         Vector3 tempPos = GameObject.FindWithTag("ScoreTxt").transform.position;
-        tempPos.x = tempX;
+        tempPos.x -= 2;
         GameObject.FindWithTag("ScoreTxt").transform.position = tempPos;        
-        float tempZ = GameObject.FindWithTag("ScoreTxt").transform.position.z - 1.5f;
         tempPos = GameObject.FindWithTag("ScoreTxt").transform.position;
-        tempPos.z = tempZ;
+        tempPos.z -= 1.5f;
         GameObject.FindWithTag("ScoreTxt").transform.position = tempPos;
-        float tempY = GameObject.FindWithTag("ScoreTxt").transform.position.y - 0.68f;
         tempPos = GameObject.FindWithTag("ScoreTxt").transform.position;
-        tempPos.y = tempY;
+        tempPos.y -= 0.68f;
         GameObject.FindWithTag("ScoreTxt").transform.position = tempPos;
 
         PlayerPrefs.SetInt("hiScore", hiScore);

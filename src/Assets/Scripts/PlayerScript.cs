@@ -50,13 +50,11 @@ public class PlayerScript : MonoBehaviour {
         }
         if (mode == "inplay" || mode == "lvlclr"){
             
-            float tempZ = player.transform.position.z - 14;
             Vector3 tempPos = MainCam.transform.position;
-            tempPos.z = tempZ;
+            tempPos.z = player.transform.position.z - 14;
             MainCam.transform.position = tempPos;
-            float tempY = player.transform.position.y;
             tempPos = MainCam.transform.position;
-            tempPos.y = tempY;
+            tempPos.y = player.transform.position.y;
             MainCam.transform.position = tempPos;
             
             if (player.transform.position.x <= -28){
@@ -65,9 +63,8 @@ public class PlayerScript : MonoBehaviour {
                 if (player.transform.position.x >= 39){
                 }
                 else{
-                    float tempX = player.transform.position.x;
                     tempPos = MainCam.transform.position;
-                    tempPos.x = tempX;
+                    tempPos.x = player.transform.position.x;
                     MainCam.transform.position = tempPos;
                 }
             }
@@ -108,32 +105,26 @@ public class PlayerScript : MonoBehaviour {
           shakeY = Camera.mainCamera.transform.position.y;
           shakeZ = Camera.mainCamera.transform.position.z;  
           yield return new WaitForSeconds(0.04f);
-          float tempPosX = UnityEngine.Random.Range(shakeX-1, shakeX+1);
           Vector3 tempPos = Camera.mainCamera.transform.position;
-          tempPos.x = tempPosX;
+          tempPos.x = UnityEngine.Random.Range(shakeX-1, shakeX+1);
           Camera.mainCamera.transform.position = tempPos;
-          float tempPosY = UnityEngine.Random.Range(shakeY-1, shakeY+1);
           tempPos = Camera.mainCamera.transform.position;
-          tempPos.y = tempPosY;
+          tempPos.y = UnityEngine.Random.Range(shakeY-1, shakeY+1);
           Camera.mainCamera.transform.position = tempPos;
-          float tempPosZ = UnityEngine.Random.Range(shakeZ-1, shakeZ+1);
           tempPos = Camera.mainCamera.transform.position;
-          tempPos.z = tempPosZ;
+          tempPos.z = UnityEngine.Random.Range(shakeZ-1, shakeZ+1);
           Camera.mainCamera.transform.position = tempPos;
           new WaitForFixedUpdate();
           new WaitForFixedUpdate();
         }
-        float resetPosX = tempX;
         Vector3 resetPos = Camera.mainCamera.transform.position;
-        resetPos.x = resetPosX;
+        resetPos.x = tempX;
         Camera.mainCamera.transform.position = resetPos;
-        float resetPosY = tempY;
         resetPos = Camera.mainCamera.transform.position;
-        resetPos.y = resetPosY;
+        resetPos.y = tempY;
         Camera.mainCamera.transform.position = resetPos;         
-        float resetPosZ = tempZ;
         resetPos = Camera.mainCamera.transform.position;
-        resetPos.z = resetPosZ;
+        resetPos.z = tempZ;
         Camera.mainCamera.transform.position = resetPos; 
     }
     
@@ -252,9 +243,8 @@ public class PlayerScript : MonoBehaviour {
             player.collider.enabled = false;
             MazeAllArray = GameObject.FindGameObjectsWithTag("MazeAreaPrefab1");
             foreach (GameObject ua in MazeAllArray) {
-                float tempZ = ua.transform.position.z + 150;
                 Vector3 tempPos = ua.transform.position;
-                tempPos.z = tempZ;
+                tempPos.z += 150;
                 ua.transform.position = tempPos;
             }
             GameObject.FindGameObjectWithTag("PlayerEmpty").animation.Play("LvlClear6");
