@@ -242,10 +242,10 @@ public class PlayerScript : MonoBehaviour {
             MainGameLoopScript.AwardScore();
             player.collider.enabled = false;
             MazeAllArray = GameObject.FindGameObjectsWithTag("MazeAreaPrefab1");
-            foreach (GameObject ua in MazeAllArray) {
-                Vector3 tempPos = ua.transform.position;
+            foreach (GameObject maze in MazeAllArray) {
+                Vector3 tempPos = maze.transform.position;
                 tempPos.z += 150;
-                ua.transform.position = tempPos;
+                maze.transform.position = tempPos;
             }
             GameObject.FindGameObjectWithTag("PlayerEmpty").animation.Play("LvlClear6");
             Destroy(GameObject.FindGameObjectWithTag("End"));
